@@ -46,7 +46,7 @@ public static class Scenes
 
     private static void Game()
     {
-        Add<Camera>(new GameObject(), "orthographicSize", 8f, "aspect", 9 / 16f);
+        View();
         new GameObject().AddComponent<ScoreKeeper>();
         new GameObject().AddComponent<LevelManager>();
         whiteSplode = Prefab().AddComponent<ParticleSystem>();
@@ -92,7 +92,7 @@ public static class Scenes
 
     private static void Dead()
     {
-        Add<Camera>(new GameObject(), "orthographicSize", 8f, "aspect", 9 / 16f);
+        View();
         Add<Canvas>(new GameObject(), "enabled", false);
         new GameObject().AddComponent<LevelManager>();
         var heart = new GameObject();
@@ -132,6 +132,11 @@ public static class Scenes
     private static T Add<T>(GameObject go, params object[] fields) where T : Component, new()
     {
         return Set(go.AddComponent<T>(), fields);
+    }
+
+    private static void View()
+    {
+        Add<Camera>(new GameObject(), "orthographicSize", 8f, "aspect", 9 / 16f);
     }
 
     private static GameObject Prefab()
