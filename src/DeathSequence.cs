@@ -132,5 +132,6 @@ public class DeathSequence : MonoBehaviour
             time -= Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
+        cam.transform.position = initialPosition;
     }
 }

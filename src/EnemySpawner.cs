@@ -41,7 +41,7 @@ public class EnemySpawner : MonoBehaviour
                 }
                 timeBetweenWaves += (Random.value - 0.5f) * 3;
 
-                for (int i = 0; i < numBody; i++)
+                for (int i = 0; i < enemies.Count; i++)
                 {
                     var newEnemy = Instantiate(enemies[i], currentWave.GetStartingWaypoint().position, Quaternion.identity, transform);
                     if ((i != 0 && Random.Range(1, 100) == 1) || (i == 0 && Random.Range(1, 5) == 1))

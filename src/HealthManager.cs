@@ -85,7 +85,7 @@ public class HealthManager : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        colliding = false;
+        if (collision == lastCollision) { colliding = false; }
     }
 
     private void PlayParticles(ParticleSystem particle)

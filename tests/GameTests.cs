@@ -76,9 +76,14 @@ public class GameTests
     {
         StartGame();
         var spawner = Find<EnemySpawner>();
-        Engine.Run(1 + Frame);
+        Engine.Run(1);
+        Random.InitState(2);
+        float value = Random.value;
+        Random.InitState(2);
+        Engine.Run(Frame);
         var head = Assert.Single(All<Pathfinder>());
-        var waypoints = spawner.GetCurrentWave().GetWaypoints();
+        var wave = spawner.GetCurrentWave();
+        var waypoints = wave.GetWaypoints();
         Assert.True(head.transform.position == waypoints[0].position);
         Assert.Equal(Get<GameObject>(spawner, "head").GetComponent<Collider2D>().radius, head.GetComponent<Collider2D>().radius);
         Engine.Run(spawner.GetCurrentWave().GetSpawnTime());
@@ -87,15 +92,20 @@ public class GameTests
         Assert.Equal(Get<GameObject>(spawner, "body").GetComponent<Collider2D>().radius, body.GetComponent<Collider2D>().radius);
         int reached = 1;
         var last = head.transform.position;
+        var snake = new HashSet<GameObject>();
+        bool spawning = true;
         for (int i = 0; head && i < 1200; i++)
         {
             last = head.transform.position;
+            spawning &= spawner.GetCurrentWave() == wave;
+            if (spawning) { snake.UnionWith(All<Pathfinder>()); }
             if (reached < waypoints.Count && last == waypoints[reached].position) { reached++; }
             Engine.Run(Frame);
         }
         Assert.False(head);
         Assert.Equal(waypoints.Count, reached);
         Assert.True(last == waypoints[^1].position);
+        Assert.Equal(1 + (int)(value * 10 + 1) + wave.GetEnemyCount(), snake.Count);
     }
 
     [Fact]
@@ -144,11 +154,15 @@ public class GameTests
         var player = StartGame();
         Engine.Run(1.1f);
         var health = player.GetComponent<HealthManager>();
-        var block = All<Box>()[0];
-        block.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-        player.transform.position = block.transform.position = new Vector3(0, -7);
+        var (block, other) = (All<Box>()[0], All<Box>()[1]);
+        block.GetComponent<Rigidbody2D>().velocity = other.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        block.transform.position = new Vector3(0, -7);
+        other.transform.position = new Vector3(0.3f, -7);
+        Engine.Run(Frame);
+        player.transform.position = new Vector3(-0.3f, -7);
         Engine.Run(0.1f);
         Assert.Equal(2, health.GetHealth());
+        other.transform.position = new Vector3(3, -7);
         Engine.Run(Get<float>(health, "iframe") - 0.3f);
         Assert.Equal(2, health.GetHealth());
         Engine.Run(0.4f);
@@ -201,6 +215,7 @@ public class GameTests
         Assert.True(heart.GetComponent<SpriteRenderer>().enabled);
         Engine.Run(1.5f);
         Assert.False(heart.GetComponent<SpriteRenderer>().enabled);
+        Assert.True(Camera.main.transform.position == Get<Vector3>(sequence, "initialPosition"));
         Assert.False(canvas.enabled);
         var texts = new List<string> { "" };
         for (int i = 0; Engine.Scene == "Dead" && i < 3600; i++)
