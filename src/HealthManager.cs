@@ -58,7 +58,6 @@ public class HealthManager : MonoBehaviour
                 }
                 else if (!projectile && enemy.player)
                 {
-                    var sprite = enemy.gameObject.GetComponent<SpriteRenderer>();
                     enemy.Hit(damage);
                     enemy.PlayParticles(yellowSplode);
                     enemy.canHit = false;
