@@ -86,7 +86,7 @@ public class GameTests
         var waypoints = wave.GetWaypoints();
         Assert.True(head.transform.position == waypoints[0].position);
         Assert.Equal(Get<GameObject>(spawner, "head").GetComponent<Collider2D>().radius, head.GetComponent<Collider2D>().radius);
-        Engine.Run(spawner.GetCurrentWave().GetSpawnTime());
+        Engine.Run(wave.GetSpawnTime());
         var body = All<Pathfinder>().Last();
         Assert.True(body.transform.position == waypoints[0].position);
         Assert.Equal(Get<GameObject>(spawner, "body").GetComponent<Collider2D>().radius, body.GetComponent<Collider2D>().radius);
